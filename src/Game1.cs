@@ -573,7 +573,7 @@ namespace _4thOfJuly
                     pos.Y = shells[i].ShellBody.Position.Y;
 
                     // add the particles into the system
-                    smokeTrail.AddParticles(pos, new Color(color.R, color.G, color.B, 150), pow,
+                    smokeTrail.AddParticles(pos, new Color(color.R, color.G, color.B, (byte)150), pow,
                         1, 1, .2f, 0, false, 0, 359, false, false, shells[i].ShellTrailTexture);
                 }
 
@@ -1811,15 +1811,15 @@ namespace _4thOfJuly
                         }
                         if (texturerand == 3)
                         {
-                            explosionTextureHold1 = "sparks3";
+                            explosionTextureHold2 = "sparks3";
                         }
                         if (texturerand == 4)
                         {
-                            explosionTextureHold1 = "sparks4";
+                            explosionTextureHold2 = "sparks4";
                         }
                         if (texturerand==5)
                         {
-                            explosionTextureHold1 = "bwball";
+                            explosionTextureHold2 = "bwball";
                         }
                         shells[x].ShellExplosionTexture2 = explosionTextureHold2;
 
@@ -2197,19 +2197,19 @@ namespace _4thOfJuly
                                 }
                                 if (newrand == 3)
                                 {
-                                    explosionTextureHold1 = "sparks";
+                                    explosionTextureHold2 = "sparks";
                                 }
                                 if (newrand == 4)
                                 {
-                                    explosionTextureHold1 = "sparks2";
+                                    explosionTextureHold2 = "sparks2";
                                 }
                                 if (newrand == 5)
                                 {
-                                    explosionTextureHold1 = "sparks3";
+                                    explosionTextureHold2 = "sparks3";
                                 }
                                 if (newrand == 6)
                                 {
-                                    explosionTextureHold1 = "sparks4";
+                                    explosionTextureHold2 = "sparks4";
                                 }
                                 shells[x].ShellExplosionTexture2 = explosionTextureHold2;
                                 shells[x].ShellAngle = 90f;
@@ -2298,15 +2298,15 @@ namespace _4thOfJuly
 
                             if (newrand == 2)
                             {
-                                explosionTextureHold1 = "sparks2";
+                                explosionTextureHold2 = "sparks2";
                             }
                             if (newrand == 3)
                             {
-                                explosionTextureHold1 = "sparks3";
+                                explosionTextureHold2 = "sparks3";
                             }
                             if (newrand == 4)
                             {
-                                explosionTextureHold1 = "sparks4";
+                                explosionTextureHold2 = "sparks4";
                             }
                             shells[x].ShellExplosionTexture2 = explosionTextureHold2;
                             shells[x].ShellAngle = 90f;
@@ -3865,20 +3865,20 @@ namespace _4thOfJuly
             {
                 // With flashing on, the backdrop's alpha adds 20 per rumble unit, clamped to 255.
                 // For example, brightness 150 with rumble 4 gives 230.
-                spriteBatch.Draw(bg1, new Rectangle(GraphicsDevice.Viewport.X, GraphicsDevice.Viewport.Y, GraphicsDevice.Viewport.Width, GraphicsDevice.Viewport.Height), new Color(255, 255, 255, (byte)MathHelper.Clamp(bgBrightness + rumbleAmountLeft * 20, 0, 255)));
+                spriteBatch.Draw(bg1, new Rectangle(GraphicsDevice.Viewport.X, GraphicsDevice.Viewport.Y, GraphicsDevice.Viewport.Width, GraphicsDevice.Viewport.Height), new Color((byte)255, (byte)255, (byte)255, (byte)MathHelper.Clamp(bgBrightness + rumbleAmountLeft * 20, 0, 255)));
             }
             else
             {
-                spriteBatch.Draw(bg1, new Rectangle(GraphicsDevice.Viewport.X, GraphicsDevice.Viewport.Y, GraphicsDevice.Viewport.Width, GraphicsDevice.Viewport.Height), new Color(255, 255, 255, (byte)MathHelper.Clamp(bgBrightness, 0, 255)));
+                spriteBatch.Draw(bg1, new Rectangle(GraphicsDevice.Viewport.X, GraphicsDevice.Viewport.Y, GraphicsDevice.Viewport.Width, GraphicsDevice.Viewport.Height), new Color((byte)255, (byte)255, (byte)255, (byte)MathHelper.Clamp(bgBrightness, 0, 255)));
             }
 
-            for (int x = 0; x < 49; x++)
+            for (int x = 0; x <= 49; x++)
             {
                 if (!shells[x].ShellDead)
                 {
                     // Flare size scales with power. For example, power 120 gives scale 0.05, and
                     // 60 gives 0.025.
-                    spriteBatch.Draw(flare3, shells[x].ShellBody.Position, null, new Color(255, 255, 255, (byte)RandomBetween(200, 255))
+                    spriteBatch.Draw(flare3, shells[x].ShellBody.Position, null, new Color((byte)255, (byte)255, (byte)255, (byte)RandomBetween(200, 255))
                         , 0f, flareO, .05f * shells[x].ShellPow1 / 120, SpriteEffects.None, 0f);
                 }
             }
@@ -4024,7 +4024,7 @@ namespace _4thOfJuly
             {
                 // The backdrop name is indexed by currentBGImage. bgNames must stay parallel to
                 // bgImages.
-                spriteBatch.DrawString(font4, bgNames[currentBGImage], new Vector2(graphics.PreferredBackBufferWidth / 2 - font4.MeasureString(bgNames[currentBGImage]).X / 2, 50), new Color(255, 255, 255, (byte)bgLabelFade));
+                spriteBatch.DrawString(font4, bgNames[currentBGImage], new Vector2(graphics.PreferredBackBufferWidth / 2 - font4.MeasureString(bgNames[currentBGImage]).X / 2, 50), new Color((byte)255, (byte)255, (byte)255, (byte)bgLabelFade));
             }
 
             if (isGUIOn && gps.ThumbSticks.Right.Length() > .1f)

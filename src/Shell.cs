@@ -4,7 +4,6 @@ using FarseerGames.FarseerPhysics;
 using FarseerGames.FarseerPhysics.Dynamics;
 using FarseerGames.FarseerPhysics.Factories;
 using FarseerGames.FarseerPhysics.Collisions;
-using FarseerGames.FarseerPhysics.Mathematics;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
