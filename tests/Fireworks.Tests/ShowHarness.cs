@@ -167,6 +167,11 @@ namespace Fireworks.Tests
             Step(1);
         }
 
+        public Game1 Game
+        {
+            get { return game; }
+        }
+
         public T Get<T>(string field)
         {
             return (T)typeof(Game1).GetField(field, AnyField).GetValue(game);
@@ -196,6 +201,12 @@ namespace Fireworks.Tests
         public void FullVersion()
         {
             SetTrial(false);
+            Step(1);
+        }
+
+        public void Trial()
+        {
+            SetTrial(true);
             Step(1);
         }
 
