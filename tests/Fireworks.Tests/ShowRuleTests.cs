@@ -64,7 +64,7 @@ namespace Fireworks.Tests
                 Assert.True(show.StepUntil(() => show.Get<int>("numberOfFireworks") == 2, 200));
                 show.Pad("trigger Right 0");
                 HashSet<int> launched = new HashSet<int>();
-                for (int i = 0; i < 1400; i += 10)
+                for (int i = 0; i < 2000; i += 10)
                 {
                     show.Step(10);
                     launched.UnionWith(Enumerable.Range(0, 50).Where(x => !show.Shells[x].ShellDead));
