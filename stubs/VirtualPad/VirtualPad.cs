@@ -22,8 +22,10 @@ public static class StartupHook
     {
         Thread thread = new Thread(() =>
         {
-            VirtualPad.Attach(Timeout.InfiniteTimeSpan);
-            VirtualPad.Run(Console.In);
+            if (VirtualPad.Attach(Timeout.InfiniteTimeSpan))
+            {
+                VirtualPad.Run(Console.In);
+            }
         });
         thread.IsBackground = true;
         thread.Name = "VirtualPad";
@@ -76,7 +78,8 @@ public static class VirtualPad
 
     /// <summary>
     /// Waits until the process has loaded SDL and started its game controller subsystem, then
-    /// attaches the virtual controller. Returns false if that did not happen within the timeout.
+    /// attaches the virtual controller. Returns false, saying why on standard error, if SDL did
+    /// not start within the timeout or would not attach the controller.
     /// </summary>
     public static bool Attach(TimeSpan timeout)
     {
@@ -87,6 +90,7 @@ public static class VirtualPad
         {
             if (timeout != Timeout.InfiniteTimeSpan && DateTime.UtcNow > deadline)
             {
+                Console.Error.WriteLine("virtual pad: SDL's game controller subsystem did not start");
                 return false;
             }
             if (library == IntPtr.Zero)
@@ -111,14 +115,15 @@ public static class VirtualPad
         desc.Name = Marshal.StringToHGlobalAnsi("Virtual Xbox 360 Controller");
 
         int deviceIndex = Function<AttachVirtualExFunction>(library, "SDL_JoystickAttachVirtualEx")(ref desc);
+        joystick = IntPtr.Zero;
         if (deviceIndex >= 0)
         {
             joystick = Function<JoystickOpenFunction>(library, "SDL_JoystickOpen")(deviceIndex);
         }
         if (joystick == IntPtr.Zero)
         {
-            string error = Marshal.PtrToStringAnsi(Function<GetErrorFunction>(library, "SDL_GetError")());
-            throw new InvalidOperationException("The virtual controller could not be attached: " + error);
+            Console.Error.WriteLine("virtual pad: the controller could not be attached: " + Marshal.PtrToStringAnsi(Function<GetErrorFunction>(library, "SDL_GetError")()));
+            return false;
         }
         setVirtualAxis = Function<SetVirtualAxisFunction>(library, "SDL_JoystickSetVirtualAxis");
         setVirtualButton = Function<SetVirtualButtonFunction>(library, "SDL_JoystickSetVirtualButton");
