@@ -22,8 +22,8 @@ namespace Fireworks.Tests
                 show.Pause();
                 show.Tap("DPadDown", 3);
                 Assert.Equal(4, show.Get<int>("menuSelection"));
-                show.Hold("DPadRight", 50);
-                Assert.InRange((int)show.Get<float>("backFlashFloat"), 30, 32);
+                show.Hold("DPadRight", 55);
+                Assert.Equal(31, (int)show.Get<float>("backFlashFloat"));
                 show.Hold("DPadLeft", 320);
                 Assert.Equal(0, (int)show.Get<float>("backFlashFloat"));
                 Assert.False(show.Get<bool>("isBackFlash"));

@@ -25,13 +25,11 @@ namespace Fireworks.Tests
 
         private readonly Game1 game;
         private readonly object platform;
-        private readonly GameTime gameTime;
 
         private Show(Game1 game)
         {
             this.game = game;
             platform = typeof(Game).GetField("Platform", AnyField).GetValue(game);
-            gameTime = (GameTime)typeof(Game).GetField("_gameTime", AnyField).GetValue(game);
         }
 
         /// <summary>
@@ -105,15 +103,16 @@ namespace Fireworks.Tests
         }
 
         /// <summary>
-        /// Runs the game's loop, as MonoGame's platform does, until at least the given number of
-        /// 5 ms updates have passed.
+        /// Runs the game's loop, as MonoGame's platform does, for the given number of 5 ms updates,
+        /// one update a pass: the elapsed time is reset first, so that no pass catches up on time
+        /// the test took.
         /// </summary>
         public void Step(int updates)
         {
-            TimeSpan until = gameTime.TotalGameTime + TimeSpan.FromMilliseconds(5 * updates);
-            while (gameTime.TotalGameTime < until)
+            for (int i = 0; i < updates; i++)
             {
                 platform.GetType().GetMethod("SdlRunLoop", AnyField).Invoke(platform, null);
+                game.ResetElapsedTime();
                 game.Tick();
             }
         }
@@ -123,10 +122,9 @@ namespace Fireworks.Tests
         /// </summary>
         public bool StepUntil(Func<bool> condition, int updates)
         {
-            TimeSpan until = gameTime.TotalGameTime + TimeSpan.FromMilliseconds(5 * updates);
-            while (!condition())
+            for (int i = 0; !condition(); i++)
             {
-                if (gameTime.TotalGameTime >= until)
+                if (i == updates)
                 {
                     return false;
                 }
