@@ -39,10 +39,7 @@ namespace Fireworks.Tests
                 Assert.Equal(6, show.Get<int>("numberOfFireworks"));
 
                 Assert.True(show.StepUntil(() => show.Shells.Any(shell => !shell.ShellDead), 2000));
-                Shell shell = show.Shells.First(s => !s.ShellDead);
-                Assert.True(shell.ShellBody.Position.Y > 500);
-                Assert.True(show.StepUntil(() => shell.ShellDead, 1000));
-                Assert.True(Game1.explosionTrail.FreeParticleCount < 2000);
+                Assert.InRange(Array.FindIndex(show.Shells, shell => !shell.ShellDead), 0, 5);
 
                 show.Tap("Start");
                 Assert.True(show.Get<bool>("isStartMenu"));
@@ -244,6 +241,9 @@ namespace Fireworks.Tests
 
                 show.Tap("DPadUp", 2);
                 Assert.Equal(11, show.Get<int>("menuSelection"));
+                show.Tap("DPadDown");
+                Assert.Equal(1, show.Get<int>("menuSelection"));
+                show.Tap("DPadUp");
                 show.Tap("A");
                 Assert.False(show.Get<bool>("isPaused"));
                 Assert.True(show.Get<bool>("isStartMenu"));

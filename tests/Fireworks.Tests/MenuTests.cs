@@ -3,7 +3,7 @@ using Xunit;
 namespace Fireworks.Tests
 {
     /// <summary>
-    /// The rules the main and pause menus rest on: held steps, wrap-around, trial limits and the
+    /// The rules the main and pause menus rest on: held steps, trial limits and the
     /// volume previews.
     /// </summary>
     public class MenuTests
@@ -27,20 +27,6 @@ namespace Fireworks.Tests
                 show.Hold("DPadLeft", 320);
                 Assert.Equal(0, (int)show.Get<float>("backFlashFloat"));
                 Assert.False(show.Get<bool>("isBackFlash"));
-            });
-        }
-
-        [Fact]
-        public void PauseMenuWrapsAtBothEnds()
-        {
-            Show.Play(show =>
-            {
-                show.StartTheShow();
-                show.Pause();
-                show.Tap("DPadUp");
-                Assert.Equal(11, show.Get<int>("menuSelection"));
-                show.Tap("DPadDown");
-                Assert.Equal(1, show.Get<int>("menuSelection"));
             });
         }
 
