@@ -25,11 +25,13 @@ namespace Fireworks.Tests
 
         private readonly Game1 game;
         private readonly object platform;
+        private readonly MethodInfo pumpEvents;
 
         private Show(Game1 game)
         {
             this.game = game;
             platform = typeof(Game).GetField("Platform", AnyField).GetValue(game);
+            pumpEvents = platform.GetType().GetMethod("SdlRunLoop", AnyField);
         }
 
         /// <summary>
@@ -111,7 +113,7 @@ namespace Fireworks.Tests
         {
             for (int i = 0; i < updates; i++)
             {
-                platform.GetType().GetMethod("SdlRunLoop", AnyField).Invoke(platform, null);
+                pumpEvents.Invoke(platform, null);
                 game.ResetElapsedTime();
                 game.Tick();
             }
