@@ -1745,7 +1745,7 @@ namespace _4thOfJuly
                     // it has been dead for its NextShellTime and its slot index is below
                     // numberOfFireworks, so the slider value sets how many of the 50 slots stay
                     // active. A user shell relaunches on the first update after it is flagged.
-                    if ((shells[x].ShellDead && gameTime.TotalGameTime > shells[x].ShellDeadTime.Add(shells[x].NextShellTime) && x < numberOfFireworks) || 
+                    if ((shells[x].ShellDead && gameTime.TotalRealTime > shells[x].ShellDeadTime.Add(shells[x].NextShellTime) && x < numberOfFireworks) || 
                         (shells[x].ShellDead && shells[x].IsUserShell))
                     {
                         string trailTextureHold = "";
@@ -2887,9 +2887,9 @@ namespace _4thOfJuly
                         soundBank.PlayCue("menu_select_8");
 
                         // Resuming silences the menu previews so they do not play over the show.
-                        if (soundBank.GetCue("MortarMenu").IsPlaying)
+                        if (cueMortarMenu.IsPlaying)
                         {
-                            soundBank.GetCue("MortarMenu").Stop(AudioStopOptions.Immediate);
+                            cueMortarMenu.Stop(AudioStopOptions.Immediate);
                         }
 
                         if (cueCrowdMenu.IsPlaying)
@@ -3225,8 +3225,12 @@ namespace _4thOfJuly
                                 }
                             }
 
-                            catMenu.SetVolume(1f);
-                            soundBank.PlayCue("menu_move_5");
+                            if ((int)backFlashFloat != lastInt)
+                            {
+                                catMenu.SetVolume(1f);
+                                soundBank.PlayCue("menu_move_5");
+                            }
+                            lastInt = (int)backFlashFloat;
                         }
                         if (gps.IsButtonUp(Buttons.DPadRight) && lastGPS.IsButtonDown(Buttons.DPadRight))
                         {
@@ -3252,8 +3256,12 @@ namespace _4thOfJuly
                                 }
                             }
 
-                            catMenu.SetVolume(1f);
-                            soundBank.PlayCue("menu_move_5");
+                            if ((int)backFlashFloat != lastInt)
+                            {
+                                catMenu.SetVolume(1f);
+                                soundBank.PlayCue("menu_move_5");
+                            }
+                            lastInt = (int)backFlashFloat;
                         }
                         if (gps.IsButtonUp(Buttons.DPadLeft) && lastGPS.IsButtonDown(Buttons.DPadLeft))
                         {
@@ -3614,14 +3622,15 @@ namespace _4thOfJuly
                     // while it is adjusted.
                     if (menuSelection == 2 && !cueMortarMenu.IsPlaying)
                     {
-                        soundBank.PlayCue("MortarMenu");
+                        cueMortarMenu = soundBank.GetCue("MortarMenu");
+                        cueMortarMenu.Play();
                     }
 
                     if ((int)fireworksVolume != lastFireworksInt && menuSelection != 2)
                     {
-                        if (soundBank.GetCue("MortarMenu").IsPlaying)
+                        if (cueMortarMenu.IsPlaying)
                         {
-                            soundBank.GetCue("MortarMenu").Stop(AudioStopOptions.Immediate);
+                            cueMortarMenu.Stop(AudioStopOptions.Immediate);
                         }
                     }
 

@@ -91,5 +91,25 @@ namespace Fireworks.Tests
                 Assert.True(preview.IsPaused);
             });
         }
+
+        [Fact]
+        public void HighlightingTheFireworksVolumePlaysItsStoredPreviewAndLeavingOrResumingStopsIt()
+        {
+            Show.Play(show =>
+            {
+                show.StartTheShow();
+                show.Pause();
+                show.Tap("DPadDown");
+                Assert.True(show.Get<Microsoft.Xna.Framework.Audio.Cue>("cueMortarMenu").IsPlaying);
+                show.Tap("DPadLeft");
+                show.Tap("DPadUp");
+                Assert.False(show.Get<Microsoft.Xna.Framework.Audio.Cue>("cueMortarMenu").IsPlaying);
+
+                show.Tap("DPadDown");
+                Assert.True(show.Get<Microsoft.Xna.Framework.Audio.Cue>("cueMortarMenu").IsPlaying);
+                show.Tap("Start");
+                Assert.False(show.Get<Microsoft.Xna.Framework.Audio.Cue>("cueMortarMenu").IsPlaying);
+            });
+        }
     }
 }
