@@ -34,8 +34,8 @@ namespace Microsoft.Xna.Framework
         extension(GameTime gameTime)
         {
             /// <summary>
-            /// The game's total time as MonoGame keeps it, so it stays consistent with
-            /// TotalGameTime, which the game compares it with.
+            /// The game's total time as MonoGame keeps it: MonoGame keeps no separate real-time
+            /// clock.
             /// </summary>
             public TimeSpan TotalRealTime
             {

@@ -97,18 +97,20 @@ namespace Fireworks.Tests
         {
             Show.Play(show =>
             {
+                // The game replaces the stored cue each time the preview starts again.
+                System.Func<bool> previewPlaying = () => show.Get<Microsoft.Xna.Framework.Audio.Cue>("cueMortarMenu").IsPlaying;
                 show.StartTheShow();
                 show.Pause();
                 show.Tap("DPadDown");
-                Assert.True(show.Get<Microsoft.Xna.Framework.Audio.Cue>("cueMortarMenu").IsPlaying);
+                Assert.True(previewPlaying());
                 show.Tap("DPadLeft");
                 show.Tap("DPadUp");
-                Assert.False(show.Get<Microsoft.Xna.Framework.Audio.Cue>("cueMortarMenu").IsPlaying);
+                Assert.False(previewPlaying());
 
                 show.Tap("DPadDown");
-                Assert.True(show.Get<Microsoft.Xna.Framework.Audio.Cue>("cueMortarMenu").IsPlaying);
+                Assert.True(previewPlaying());
                 show.Tap("Start");
-                Assert.False(show.Get<Microsoft.Xna.Framework.Audio.Cue>("cueMortarMenu").IsPlaying);
+                Assert.False(previewPlaying());
             });
         }
     }
