@@ -13,7 +13,6 @@ namespace FarseerGames.FarseerPhysics
     {
         private Vector2 gravity;
         private List<Body> bodies = new List<Body>();
-        private List<Geom> geoms = new List<Geom>();
 
         public PhysicsSimulator(Vector2 gravity)
         {
@@ -32,11 +31,6 @@ namespace FarseerGames.FarseerPhysics
         internal void Add(Body body)
         {
             bodies.Add(body);
-        }
-
-        internal void Add(Geom geom)
-        {
-            geoms.Add(geom);
         }
 
         /// <summary>
@@ -62,7 +56,6 @@ namespace FarseerGames.FarseerPhysics
         public void Clear()
         {
             bodies.Clear();
-            geoms.Clear();
         }
     }
 }
@@ -173,9 +166,7 @@ namespace FarseerGames.FarseerPhysics.Factories
         /// </summary>
         public Geom CreateCircleGeom(PhysicsSimulator physicsSimulator, Body body, float radius, int numberOfEdges)
         {
-            Geom geom = new Geom();
-            physicsSimulator.Add(geom);
-            return geom;
+            return new Geom();
         }
     }
 }
