@@ -84,6 +84,7 @@ namespace Fireworks.Tests
             {
                 show.StartTheShow();
                 show.Pause();
+                show.HoldAudio();
                 show.Tap("DPadDown", 2);
                 Microsoft.Xna.Framework.Audio.Cue preview = show.Get<Microsoft.Xna.Framework.Audio.Cue>("cueCrowdMenu");
                 Assert.True(preview.IsPlaying);
@@ -101,6 +102,7 @@ namespace Fireworks.Tests
                 System.Func<bool> previewPlaying = () => show.Get<Microsoft.Xna.Framework.Audio.Cue>("cueMortarMenu").IsPlaying;
                 show.StartTheShow();
                 show.Pause();
+                show.HoldAudio();
                 show.Tap("DPadDown");
                 Assert.True(previewPlaying());
                 show.Tap("DPadLeft");

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Concurrent;
+using System.IO;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
 using System.Threading;
 using _4thOfJuly;
 using Microsoft.Xna.Framework;
@@ -196,6 +198,30 @@ namespace Fireworks.Tests
             keys.Add(Keys.Escape);
             Step(1);
             keys.Remove(Keys.Escape);
+        }
+
+        private delegate void AudioDeviceFunction(IntPtr device);
+
+        /// <summary>
+        /// Stops OpenAL's mixing, so that a sound that starts keeps playing for the rest of the
+        /// test; each game opens its own device, so the next test mixes again. On a busy machine
+        /// OpenAL's null device falls behind and then mixes in a burst, which can end a 0.2 s sound
+        /// within a few updates.
+        /// </summary>
+        public void HoldAudio()
+        {
+            string openAL = null;
+            foreach (string line in File.ReadLines("/proc/self/maps"))
+            {
+                if (line.Contains("libopenal"))
+                {
+                    openAL = line.Substring(line.IndexOf('/'));
+                }
+            }
+            Type controller = typeof(Game).Assembly.GetType("Microsoft.Xna.Framework.Audio.OpenALSoundController");
+            IntPtr device = (IntPtr)controller.GetField("_device", AnyField).GetValue(controller.GetField("_instance", AnyField).GetValue(null));
+            IntPtr pause = NativeLibrary.GetExport(NativeLibrary.Load(openAL), "alcDevicePauseSOFT");
+            Marshal.GetDelegateForFunctionPointer<AudioDeviceFunction>(pause)(device);
         }
 
         public void FullVersion()
