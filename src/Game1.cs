@@ -381,77 +381,77 @@ namespace _4thOfJuly
                     Texture2D explosiontexture = DrawingHelper.CreateCircleTexture(spriteBatch.GraphicsDevice, (int)texturesize, Color.White, Color.White);
                     Vector2 explosionorigin = new Vector2(explosiontexture.Width / 2f, explosiontexture.Height / 2f);
 
-                    FarseerGames.FarseerPhysics.Dynamics.Body bb = FarseerGames.FarseerPhysics.Factories.BodyFactory.Instance.CreateCircleBody(PhysicsSimulator, texturesize, 1);
+                    FarseerGames.FarseerPhysics.Dynamics.Body shellBody = FarseerGames.FarseerPhysics.Factories.BodyFactory.Instance.CreateCircleBody(PhysicsSimulator, texturesize, 1);
                     // Every body starts parked off screen and disabled. Each shell therefore
                     // begins "dead" and is first launched by the relaunch path in
                     // UpdateRandomShow.
-                    bb.Position = new Vector2(-100, -100);
+                    shellBody.Position = new Vector2(-100, -100);
 
-                    FarseerGames.FarseerPhysics.Collisions.Geom gg = FarseerGames.FarseerPhysics.Factories.GeomFactory.Instance.CreateCircleGeom(PhysicsSimulator, bb, texturesize, 10);
+                    FarseerGames.FarseerPhysics.Collisions.Geom shellGeom = FarseerGames.FarseerPhysics.Factories.GeomFactory.Instance.CreateCircleGeom(PhysicsSimulator, shellBody, texturesize, 10);
 
-                    bb.Enabled = false;
-                    gg.CollisionEnabled = false;
+                    shellBody.Enabled = false;
+                    shellGeom.CollisionEnabled = false;
 
-                    bool bool1 = true;
-                    System.TimeSpan initTime = new System.TimeSpan(0, 0, 0, 0, 0);
+                    bool shellDead = true;
+                    System.TimeSpan shellDeadTime = new System.TimeSpan(0, 0, 0, 0, 0);
                     // The first delay is between 2000 and 8999 ms. This staggers the opening
                     // launches.
                     System.TimeSpan nextShellTime = new System.TimeSpan(0, 0, 0, 0, r.Next(7000) + 2000);
-                    float float1 = RandomBetween(20f, 60f);
-                    float float2 = RandomBetween(0.1f, 10f);
-                    Color color1 = new Color(1f, 1f, 1f, 1f);
-                    float float3 = RandomBetween(0f, 180f);
-                    float float4 = RandomBetween(1000f, 3000f);
-                    Color color2 = new Color(RandomBetween(0f, 255f), RandomBetween(0f, 255f), RandomBetween(0f, 255f));
-                    Color color3 = new Color(RandomBetween(0f, 255f), RandomBetween(0f, 255f), RandomBetween(0f, 255f));
-                    int int1 = 100;
-                    int int2 = 100;
-                    float float5 = 0f;
-                    float float6 = 0f;
-                    bool bool2 = false;
-                    bool bool3 = false;
-                    float float7 = RandomBetween(0.5f, 2f);
-                    float float8 = RandomBetween(0.5f, 2f);
-                    float float9 = RandomBetween(1f, 4f);
-                    float float10 = RandomBetween(TimeBetweenBGSmokePuffs, 2f);
-                    float float11 = 0f;
-                    float float12 = 359f;
-                    float float13 = 0f;
-                    float float14 = 359f;
-                    string string1 = "flare";
-                    string string2 = "";
-                    string string3 = "";
-                    string string4 = "";
+                    float shellPow1 = RandomBetween(20f, 60f);
+                    float shellPow2 = RandomBetween(0.1f, 10f);
+                    Color shellColor = new Color(1f, 1f, 1f, 1f);
+                    float shellAngle = RandomBetween(0f, 180f);
+                    float shellLaunchPow = RandomBetween(1000f, 3000f);
+                    Color explosionColor1 = new Color(RandomBetween(0f, 255f), RandomBetween(0f, 255f), RandomBetween(0f, 255f));
+                    Color explosionColor2 = new Color(RandomBetween(0f, 255f), RandomBetween(0f, 255f), RandomBetween(0f, 255f));
+                    int explosionCount1 = 100;
+                    int explosionCount2 = 100;
+                    float explosionErratic1 = 0f;
+                    float explosionErratic2 = 0f;
+                    bool explosionFlicker1 = false;
+                    bool explosionFlicker2 = false;
+                    float explosionForce1 = RandomBetween(0.5f, 2f);
+                    float explosionForce2 = RandomBetween(0.5f, 2f);
+                    float explosionLife1 = RandomBetween(1f, 4f);
+                    float explosionLife2 = RandomBetween(TimeBetweenBGSmokePuffs, 2f);
+                    float explosionHeadingLow1 = 0f;
+                    float explosionHeadingHigh1 = 359f;
+                    float explosionHeadingLow2 = 0f;
+                    float explosionHeadingHigh2 = 359f;
+                    string flashTexture = "flare";
+                    string trailTexture = "";
+                    string explosionTexture1 = "";
+                    string explosionTexture2 = "";
 
                     if ((int)RandomBetween(0f, 2f) == 0)
                     {
-                        string2 = "sparks";
+                        trailTexture = "sparks";
                     }
                     else
                     {
-                        string2 = "sparks";
-                    }
-
-                    if ((int)RandomBetween(0f, 2f) == 0)
-                    {
-                        string3 = "sparks";
-                    }
-                    else
-                    {
-                        string3 = "bwball";
+                        trailTexture = "sparks";
                     }
 
                     if ((int)RandomBetween(0f, 2f) == 0)
                     {
-                        string4 = "sparks";
+                        explosionTexture1 = "sparks";
                     }
                     else
                     {
-                        string4 = "bwball";
+                        explosionTexture1 = "bwball";
+                    }
+
+                    if ((int)RandomBetween(0f, 2f) == 0)
+                    {
+                        explosionTexture2 = "sparks";
+                    }
+                    else
+                    {
+                        explosionTexture2 = "bwball";
                     }
 
                     shells[x] = new Shell();
-                    shells[x].InitializeShell(bb, gg, bool1, initTime, nextShellTime, color2, color3, float4, float3, int1, int2, float7, float8, float9, float10, float1, float2, color1, bool2, bool3, float5, float6, texturesize, false, false, float11, float12, float13, float14, false, false, string1, string2, string3, string4);
+                    shells[x].InitializeShell(shellBody, shellGeom, shellDead, shellDeadTime, nextShellTime, explosionColor1, explosionColor2, shellLaunchPow, shellAngle, explosionCount1, explosionCount2, explosionForce1, explosionForce2, explosionLife1, explosionLife2, shellPow1, shellPow2, shellColor, explosionFlicker1, explosionFlicker2, explosionErratic1, explosionErratic2, texturesize, false, false, explosionHeadingLow1, explosionHeadingHigh1, explosionHeadingLow2, explosionHeadingHigh2, false, false, flashTexture, trailTexture, explosionTexture1, explosionTexture2);
                     wiggleDir[x] = 1;
                     wigglePos[x] = -1;
 
