@@ -61,7 +61,7 @@ namespace _4thOfJuly
         /// </summary>
         protected override Vector2 PickRandomDirection(float initialHeadingLow, float initialHeadingHigh)
         {
-            float dir = Game1.RandomBetween(initialHeadingLow, initialHeadingHigh);
+            Game1.RandomBetween(initialHeadingLow, initialHeadingHigh);
 
             // Headings arrive in degrees. Y is negated because screen Y grows downward, so a
             // heading of 90 degrees gives (0, -1), which points straight up.

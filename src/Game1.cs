@@ -543,13 +543,8 @@ namespace _4thOfJuly
 
         void UpdateBGSmoke(float dt, Vector2 pos, Color color, float pow)
         {
-            Vector2 ppos = Vector2.Zero;
-
-            ppos = pos;
-
-
             // add the particles into the system
-            bgSmoke.AddParticles(ppos, color, pow * 15,
+            bgSmoke.AddParticles(pos, color, pow * 15,
                 1, 0, 1, 0, false, 0, 0, false, false, "smoke");
         }
 
@@ -587,12 +582,8 @@ namespace _4thOfJuly
             float erratic, bool flickers, float initialHeadingLow, float initialHeadingHigh,
             bool explosion1Trail, bool explosion2Trail, string texture)
         {
-            Vector2 ppos = Vector2.Zero;
-
-            ppos = pos;
-
             // add the particles into the system
-            explosionTrail.AddParticles(ppos, color, pow,
+            explosionTrail.AddParticles(pos, color, pow,
                 count, force, life, erratic, flickers, initialHeadingLow, initialHeadingHigh,
                 explosion1Trail, explosion2Trail, texture);
         }
@@ -600,12 +591,8 @@ namespace _4thOfJuly
         void UpdateFlashTrail(float dt, Vector2 pos, Color color, float pow, int count, float force, float life, 
             float erratic, bool flickers, float initialHeadingLow, float initialHeadingHigh, string texture)
         {
-            Vector2 ppos = Vector2.Zero;
-
-            ppos = pos;
-
             // add the particles into the system
-            flashTrail.AddParticles(ppos, color, pow,
+            flashTrail.AddParticles(pos, color, pow,
                 count, force, life, erratic, flickers, initialHeadingLow, initialHeadingHigh,
                 false, false, texture);
         }
