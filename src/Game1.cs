@@ -3084,8 +3084,8 @@ namespace _4thOfJuly
                                 }
                                 if ((int)fireworksVolume != lastFireworksInt)
                                 {
-                                    catMenu.SetVolume((float)(fireworksVolume / 100));
-                                    catFireworks.SetVolume((float)(fireworksVolume / 100));
+                                    catMenu.SetVolume(fireworksVolume / 100);
+                                    catFireworks.SetVolume(fireworksVolume / 100);
                                 }
                                 lastFireworksInt = (int)fireworksVolume;
                             }
@@ -3114,8 +3114,8 @@ namespace _4thOfJuly
                                 }
                                 if ((int)fireworksVolume != lastFireworksInt)
                                 {
-                                    catMenu.SetVolume((float)(fireworksVolume / 100));
-                                    catFireworks.SetVolume((float)(fireworksVolume / 100));
+                                    catMenu.SetVolume(fireworksVolume / 100);
+                                    catFireworks.SetVolume(fireworksVolume / 100);
                                 }
                                 lastFireworksInt = (int)fireworksVolume;
                             }
@@ -3147,8 +3147,8 @@ namespace _4thOfJuly
                                 }
                                 if ((int)crowdVolume != lastCrowdInt)
                                 {
-                                    catMenu.SetVolume((float)(crowdVolume / 100));
-                                    catCrowd.SetVolume((float)(crowdVolume / 100));
+                                    catMenu.SetVolume(crowdVolume / 100);
+                                    catCrowd.SetVolume(crowdVolume / 100);
                                 }
                                 lastCrowdInt = (int)crowdVolume;
                             }
@@ -3177,8 +3177,8 @@ namespace _4thOfJuly
                                 }
                                 if ((int)crowdVolume != lastCrowdInt)
                                 {
-                                    catMenu.SetVolume((float)(crowdVolume / 100));
-                                    catCrowd.SetVolume((float)(crowdVolume / 100));
+                                    catMenu.SetVolume(crowdVolume / 100);
+                                    catCrowd.SetVolume(crowdVolume / 100);
                                 }
                                 lastCrowdInt = (int)crowdVolume;
                             }
@@ -4028,7 +4028,7 @@ namespace _4thOfJuly
                 // The arrow's angle uses atan2(X, |Y|), so it always points upward and leans with
                 // the stick's sideways push. This matches launches using |Y|.
                 spriteBatch.Draw(arrow, new Vector2(
-                GraphicsDevice.Viewport.Width / 2, (float)(GraphicsDevice.Viewport.Height - 100)), null, new Color(255, 255, 255, 25), (float)(Math.Atan2(gps.ThumbSticks.Right.X, Math.Abs(gps.ThumbSticks.Right.Y))), arrowO, gps.ThumbSticks.Right.Length() * 1.4f, SpriteEffects.None, 0);
+                GraphicsDevice.Viewport.Width / 2, GraphicsDevice.Viewport.Height - 100), null, new Color(255, 255, 255, 25), (float)(Math.Atan2(gps.ThumbSticks.Right.X, Math.Abs(gps.ThumbSticks.Right.Y))), arrowO, gps.ThumbSticks.Right.Length() * 1.4f, SpriteEffects.None, 0);
             }
 
             spriteBatch.End();

@@ -349,7 +349,7 @@ namespace _4thOfJuly
                     }
 
                     // Base color with the computed opacity
-                    Color color = new Color(1, 1, 1, alpha / 1.0f);
+                    Color color = new Color(1, 1, 1, alpha);
 
                     // Applies flicker and random color constants
                     color.R = (byte)(particle.Color.R * flickerRate);
