@@ -53,7 +53,7 @@ namespace _4thOfJuly
 
             spriteBlendMode = SpriteBlendMode.Additive;
 
-            DrawOrder = 100;
+            DrawOrder = ParticleSystemExplosion.AlphaBlendDrawOrder;
         }
 
         /// <summary>

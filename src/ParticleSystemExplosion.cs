@@ -317,8 +317,7 @@ namespace _4thOfJuly
             game.SpriteBatch.Begin(spriteBlendMode);
 
             // Only live particles draw, and each one produces two sprites: the tinted texture, and
-            // texture2 in white at alpha byte 200 (the value of AdditiveDrawOrder) at twice the
-            // size.
+            // texture2 in white at alpha byte 200 at twice the size.
             foreach (var particle in particles)
             {
                 // Age t = TimeSinceStart / Lifetime drives both fades. Alpha 5t(1 - t) is zero at
@@ -365,7 +364,7 @@ namespace _4thOfJuly
                     game.SpriteBatch.Draw(texture, particle.Position, null, color, particle.Rotation, origin, scale, SpriteEffects.None, 0.0f);
 
                     // Pixie rendering
-                    game.SpriteBatch.Draw(texture2, particle.Position, null, new Color((byte)255, (byte)255, (byte)255, (byte)AdditiveDrawOrder), particle.Rotation, origin2, scale*2, SpriteEffects.None, 1.0f);
+                    game.SpriteBatch.Draw(texture2, particle.Position, null, new Color((byte)255, (byte)255, (byte)255, (byte)200), particle.Rotation, origin2, scale*2, SpriteEffects.None, 1.0f);
                 }
             }
         

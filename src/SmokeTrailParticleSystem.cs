@@ -47,7 +47,7 @@ namespace _4thOfJuly
             maxRotationSpeed = MathHelper.PiOver2/14;
 
             spriteBlendMode = SpriteBlendMode.Additive;
-            DrawOrder = 100;
+            DrawOrder = ParticleSystemBall.AlphaBlendDrawOrder;
         }
 
         /// <summary>
