@@ -186,10 +186,9 @@ namespace _4thOfJuly
 
         private int currentBGImage = 0;
         /// <summary>
-        /// 16 is the last valid index of the 17 backdrops, not their count. The D-pad wrap code
-        /// uses it as an index.
+        /// The last index of the 17 backdrops; the full version's D-pad wraps between it and 0.
         /// </summary>
-        int bgImagesCount = 16;
+        int lastBGImageIndex = 16;
 
         private float TimeTillBGChange = 0f;
 
@@ -462,7 +461,7 @@ namespace _4thOfJuly
 
                 // Each backdrop is loaded once up front, so later loads during rotation come from
                 // the content manager's cache. The loop stops before index 16.
-                for (int x = 0; x < this.bgImagesCount; x++)
+                for (int x = 0; x < this.lastBGImageIndex; x++)
                 {
                     this.bg1 = Content.Load<Texture2D>(@"locations\" + bgImages[x]);
                 }
@@ -2447,11 +2446,11 @@ namespace _4thOfJuly
                     if (gps.IsButtonDown(Buttons.DPadLeft) && lastGPS.IsButtonUp(Buttons.DPadLeft))
                     {
                         currentBGImage--;
-                        // Stepping left from the first backdrop wraps to index bgImagesCount (16),
-                        // the last entry "Black", in the full version. In the trial it wraps to 3,
-                        // so the trial cycles only through indices 0 to 3.
+                        // Stepping left from the first backdrop wraps to lastBGImageIndex (16), the
+                        // last entry "Black", in the full version. In the trial it wraps to 3, so
+                        // the trial cycles only through indices 0 to 3.
                         if (currentBGImage == -1 && !isTrial)
-                        { currentBGImage = bgImagesCount; }
+                        { currentBGImage = lastBGImageIndex; }
                         if (currentBGImage == -1 && isTrial)
                         { currentBGImage = 3; }
                         this.bg1 = Content.Load<Texture2D>(@"locations\" + bgImages[currentBGImage]);
@@ -2464,7 +2463,7 @@ namespace _4thOfJuly
                         // Stepping right past index 16 wraps to 0 in the full version. In the
                         // trial, reaching 4 wraps to 0, which keeps D-pad browsing inside the
                         // first four backdrops.
-                        if (currentBGImage == (bgImagesCount + 1)&& !isTrial)
+                        if (currentBGImage == (lastBGImageIndex + 1)&& !isTrial)
                         { currentBGImage = 0; }
                         if (currentBGImage == 4 && isTrial)
                         { currentBGImage = 0; }
