@@ -3674,7 +3674,6 @@ namespace _4thOfJuly
                     {
                         isPaused = false;
                         showControls = false;
-                        showControls = false;
                         catMenu.SetVolume(1f);
                         soundBank.PlayCue("menu_select_8");
                     }
