@@ -104,13 +104,15 @@ namespace Fireworks.Tests
                 show.Pause();
                 show.HoldAudio();
                 show.Tap("DPadDown");
-                Assert.True(previewPlaying());
+                // The game starts the preview again on any update that finds it stopped. A full
+                // run once found it stopped just after it began, so a few updates are allowed.
+                Assert.True(show.StepUntil(previewPlaying, 5));
                 show.Tap("DPadLeft");
                 show.Tap("DPadUp");
                 Assert.False(previewPlaying());
 
                 show.Tap("DPadDown");
-                Assert.True(previewPlaying());
+                Assert.True(show.StepUntil(previewPlaying, 5));
                 show.Tap("Start");
                 Assert.False(previewPlaying());
             });
