@@ -104,15 +104,13 @@ namespace Fireworks.Tests
                 show.Pause();
                 show.HoldAudio();
                 show.Tap("DPadDown");
-                // The game starts the preview again on any update that finds it stopped. A full
-                // run once found it stopped just after it began, so a few updates are allowed.
-                Assert.True(show.StepUntil(previewPlaying, 5));
+                Assert.True(previewPlaying());
                 show.Tap("DPadLeft");
                 show.Tap("DPadUp");
                 Assert.False(previewPlaying());
 
                 show.Tap("DPadDown");
-                Assert.True(show.StepUntil(previewPlaying, 5));
+                Assert.True(previewPlaying());
                 show.Tap("Start");
                 Assert.False(previewPlaying());
             });

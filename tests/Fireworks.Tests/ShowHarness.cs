@@ -7,6 +7,7 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using _4thOfJuly;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -56,7 +57,18 @@ namespace Fireworks.Tests
                             Show show = new Show(game);
                             show.ShowWindow();
                             show.Step(1);
-                            test(show);
+                            try
+                            {
+                                test(show);
+                            }
+                            finally
+                            {
+                                // MonoGame's sound buffers delete their OpenAL ids when they are
+                                // finalized, on whatever device is open then. Disposed here, while
+                                // this game's device is open, they cannot later delete the same ids
+                                // from the sounds of another test's game.
+                                show.Get<WaveBank>("waveBank").Dispose();
+                            }
                         }
                     }
                     catch (Exception exception)
@@ -204,9 +216,8 @@ namespace Fireworks.Tests
 
         /// <summary>
         /// Stops OpenAL's mixing, so that a sound that starts keeps playing for the rest of the
-        /// test; each game opens its own device, so the next test mixes again. On a busy machine
-        /// OpenAL's null device falls behind and then mixes in a burst, which can end a 0.2 s sound
-        /// within a few updates.
+        /// test and only the game's own stops end it; each game opens its own device, so the next
+        /// test mixes again.
         /// </summary>
         public void HoldAudio()
         {
